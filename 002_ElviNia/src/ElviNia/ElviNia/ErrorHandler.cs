@@ -7,7 +7,7 @@ namespace ElviNia
     {
         public static void writeError(String s)
         {
-            String path = Util.getPath() + "\\error.txt";
+            String path = Util.getPath() + Path.DirectorySeparatorChar + "error.txt";
             bool failed = false;
             int i = 0;
             //Wiederholt den VersuchDateien zu schreiben um Fehler zu minimieren...
@@ -42,7 +42,7 @@ namespace ElviNia
 
         public static void resetErrors()
         {
-            String path = Util.getPath() + "\\error.txt";
+            String path = Util.getPath() + Path.DirectorySeparatorChar + "error.txt";
 
             StreamWriter sw = new StreamWriter(path);
             sw.Write("");

@@ -15,7 +15,7 @@ namespace ElviNia
         public void loadConfig()
         {
 
-            String path = Util.getPath() + "\\config.ini";
+            String path = Util.getPath() + Path.DirectorySeparatorChar + "config.ini";
 
             bool done = false;
             int i = 0;

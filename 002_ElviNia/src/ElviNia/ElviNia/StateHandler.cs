@@ -24,7 +24,7 @@ namespace ElviNia
             try
             {
                 XmlSerializer ser = new XmlSerializer(stateData.GetType());
-                TextWriter writer = new StreamWriter(path + "\\CallStates.xml");
+                TextWriter writer = new StreamWriter(path + Path.DirectorySeparatorChar + "CallStates.xml");
                 ser.Serialize(writer, stateData);
                 writer.Close();
             }catch(Exception e)
@@ -41,7 +41,7 @@ namespace ElviNia
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(StateData));
 
-                Stream reader = new FileStream(path + "\\CallStates.xml", FileMode.Open);
+                Stream reader = new FileStream(path + Path.DirectorySeparatorChar + "CallStates.xml", FileMode.Open);
                 
                 stateData = (StateData)serializer.Deserialize(reader);
                 reader.Close();

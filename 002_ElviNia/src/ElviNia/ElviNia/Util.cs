@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 
@@ -31,8 +32,8 @@ namespace ElviNia
         public static String getPath()
         {
             String path = Process.GetCurrentProcess().MainModule.FileName;
-            path = path.Substring(0, path.LastIndexOf('\\'));
-            return path = path.Substring(0, path.LastIndexOf('\\'));
+            path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
+            return path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
         }
 
         public static String[] csvToArray(String csv)
