@@ -5,7 +5,7 @@ using System.IO;
 namespace ElviNia
 {
     //Built as Call, Connected and Disconnected: started with <number> <additionalNumber>,
-    //it starts ElviNia from its own folder with the event that its own file name names
+    //it starts ElviNia (.exe as itself) from its own folder with the event that its own file name names
     class PhoneEvent
     {
         static int Main(string[] args)
@@ -13,7 +13,7 @@ namespace ElviNia
             String fileName = Process.GetCurrentProcess().MainModule.FileName;
 
             ProcessStartInfo proStartInfo = new ProcessStartInfo();
-            proStartInfo.FileName = Path.Combine(Path.GetDirectoryName(fileName), "ElviNia");
+            proStartInfo.FileName = Path.Combine(Path.GetDirectoryName(fileName), "ElviNia" + Path.GetExtension(fileName));
             proStartInfo.Arguments = args[0] + " " + args[1] + " " + Path.GetFileNameWithoutExtension(fileName).ToUpper();
             proStartInfo.CreateNoWindow = true;
 
