@@ -55,15 +55,15 @@ namespace ElviNia.Tests
         }
     }
 
-    //The stand-in server, started with IID 4711, PW secret and wid 5; it prints a line for each event
+    //The stand-in server, started with IID 4711, PW (secret unless given) and wid 5; it prints a line for each event
     class Server : IDisposable
     {
         public readonly int port = FreePort();
         private readonly Process process;
 
-        public Server()
+        public Server(String pw = "secret")
         {
-            process = Process.Start(new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "PrirafenServer"), port + " 4711 secret 5") { RedirectStandardOutput = true });
+            process = Process.Start(new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "PrirafenServer"), port + " 4711 " + pw + " 5") { RedirectStandardOutput = true });
             process.StandardOutput.ReadLine();
         }
 
@@ -142,6 +142,16 @@ namespace ElviNia.Tests
             {
                 Assert.Equal(78, wrongPassword.Run("ElviNia", "0301234", "0301234", "CALL"));
                 Assert.Equal(112, wrongWorker.Run("ElviNia", "0301234", "0301234", "CALL"));
+            }
+        }
+
+        [Fact]
+        public void PasswordWithAnEqualsSignIsPostedWhole()
+        {
+            using (Server server = new Server("se=cret"))
+            using (Install install = new Install(server.port, true, pw: "se=cret"))
+            {
+                Assert.Equal(79, install.Run("ElviNia", "0301234", "0301234", "CALL"));
             }
         }
 

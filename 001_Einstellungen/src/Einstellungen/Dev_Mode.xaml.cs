@@ -30,6 +30,10 @@ namespace Einstellungen
         private void performPhoneAction(Util.Type type)
         {
 
+            if (cbo_Call.SelectedItem == null)
+            {
+                return;
+            }
             int returnLocal = 0;
             ProcessStartInfo proStartInfo = new System.Diagnostics.ProcessStartInfo();
 

@@ -396,7 +396,7 @@ namespace Einstellungen
 
             private string getEntryValue(string s)
             {
-                string[] csvArray = Util.csvToArray(s, '=');
+                string[] csvArray = s.Split('=', 2);
                 if (csvArray != null && csvArray.Length == 2)
                 {
                     return csvArray[1];

@@ -99,7 +99,7 @@ namespace ElviNia
 
         private String getEntryValue(String s)
         {
-            String[] arr = Util.csvToArray(s, '=');
+            String[] arr = s.Split('=', 2);
             if(arr != null && arr.Length == 2) { 
                 return arr[1];
             }

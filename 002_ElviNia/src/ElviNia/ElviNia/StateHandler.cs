@@ -41,10 +41,10 @@ namespace ElviNia
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(StateData));
 
-                Stream reader = new FileStream(path + Path.DirectorySeparatorChar + "CallStates.xml", FileMode.Open);
-                
-                stateData = (StateData)serializer.Deserialize(reader);
-                reader.Close();
+                using (Stream reader = new FileStream(path + Path.DirectorySeparatorChar + "CallStates.xml", FileMode.Open))
+                {
+                    stateData = (StateData)serializer.Deserialize(reader);
+                }
                 if(DateTime.Now.Date > stateData.date)
                 {
                     stateData = createNewStateData();
