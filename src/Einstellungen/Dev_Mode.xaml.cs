@@ -34,7 +34,7 @@ namespace Einstellungen
             {
                 return;
             }
-            int returnLocal = 0;
+            int exitCode = 0;
             ProcessStartInfo proStartInfo = new System.Diagnostics.ProcessStartInfo();
 
             proStartInfo.Arguments = cbo_Call.SelectedItem.ToString() + " " + cbo_Call.SelectedItem.ToString();
@@ -56,11 +56,11 @@ namespace Einstellungen
             using (Process exeProcess = Process.Start(proStartInfo))
             {
                 exeProcess.WaitForExit();
-                returnLocal = exeProcess.ExitCode;
+                exitCode = exeProcess.ExitCode;
             }
 
 
-            switch (returnLocal)
+            switch (exitCode)
             {
                 case 78:
                     lblResponse.Content = "78 Data Error! " + type;
@@ -87,7 +87,7 @@ namespace Einstellungen
                     lblResponse.Foreground = new SolidColorBrush(Colors.DarkOrange);
                     break;
                 default:
-                    lblResponse.Content = returnLocal + " " + type;
+                    lblResponse.Content = exitCode + " " + type;
                     lblResponse.Foreground = new SolidColorBrush(Colors.DarkRed);
                     break;
             }

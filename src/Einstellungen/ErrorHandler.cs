@@ -10,9 +10,9 @@ namespace Einstellungen
         {
             
             string path = Util.getPath() + "\\ConfigError.txt";
-            Boolean retry = false;
+            Boolean done = false;
             int retryCounter = 0;
-            while (retryCounter < 6 && !retry)
+            while (retryCounter < 6 && !done)
             {
                 try
                 {
@@ -23,7 +23,7 @@ namespace Einstellungen
                     myWriter.Write(formerErrors);
                     myWriter.WriteLine("[" + DateTime.Now.ToString() + "] " + s);
                     myWriter.Close();
-                    retry = true;
+                    done = true;
                 }
                 catch
                 {

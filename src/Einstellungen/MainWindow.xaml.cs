@@ -12,7 +12,7 @@ namespace Einstellungen
     /// </summary>
     public partial class MainWindow : Window
     {
-        private int testInt;
+        private int testStep;
         ConfigObject configObject = new ConfigObject();
 
         public MainWindow()
@@ -134,7 +134,7 @@ namespace Einstellungen
                 this.btn_store.IsEnabled = false;
                 this.btn_test.IsEnabled = false;
                 this.lbl_test.Content = "";
-                testInt = 0;
+                testStep = 0;
             }
 
             if (!this.comboBox.HasItems)
@@ -199,15 +199,15 @@ namespace Einstellungen
             string path = Util.getPath();
             path = path + "\\files";
 
-            int returnLocal = 1;
+            int exitCode = 1;
 
-            if (testInt == 0)
+            if (testStep == 0)
             {
                 this.btn_test.Content = "Anruf testen";
                 this.lbl_test.Content = "Mit einem Klick auf 'Anruf testen' starten Sie einen Testanruf mit der Nummer: 123456789";
-                testInt++;
+                testStep++;
             }
-            else if (testInt == 1)
+            else if (testStep == 1)
             {
                 //Call
                 ProcessStartInfo proStartInfo = new System.Diagnostics.ProcessStartInfo();
@@ -221,14 +221,14 @@ namespace Einstellungen
                 using (Process exeProcess = Process.Start(proStartInfo))
                 {
                     exeProcess.WaitForExit();
-                    returnLocal = exeProcess.ExitCode;
+                    exitCode = exeProcess.ExitCode;
                 }
 
                 this.lbl_test.Content = "Sie sollten jetzt einen Testanruf in Ihrem System sehen.";
                 this.btn_test.Content = "Annehmen testen";
-                testInt++;
+                testStep++;
 
-            } else if (testInt == 2)
+            } else if (testStep == 2)
             {
                 //Connected
                 ProcessStartInfo proStartInfo = new System.Diagnostics.ProcessStartInfo();
@@ -242,14 +242,14 @@ namespace Einstellungen
                 using (Process exeProcess = Process.Start(proStartInfo))
                 {
                     exeProcess.WaitForExit();
-                    returnLocal = exeProcess.ExitCode;
+                    exitCode = exeProcess.ExitCode;
                 }
 
                 this.lbl_test.Content = "Sie sollten jetzt einen angenommenen Testanruf in Ihrem System sehen.";
                 this.btn_test.Content = "Auflegen testen";
-                testInt++;
+                testStep++;
             }
-            else if (testInt == 3)
+            else if (testStep == 3)
             {
                 //Disconnected
                 ProcessStartInfo proStartInfo = new System.Diagnostics.ProcessStartInfo();
@@ -263,14 +263,14 @@ namespace Einstellungen
                 using (Process exeProcess = Process.Start(proStartInfo))
                 {
                     exeProcess.WaitForExit();
-                    returnLocal = exeProcess.ExitCode;
+                    exitCode = exeProcess.ExitCode;
                 }
                 this.lbl_test.Content = "Sie sollten jetzt einen aufgelegten Testanruf in Ihrem System sehen.";
                 this.btn_test.Content = "Erneut testen?";
-                testInt = 0;
+                testStep = 0;
                 
             }
-                switch (returnLocal)
+                switch (exitCode)
                 {
                     case 78:
                         this.lblResponse.Content = "Data Error!";

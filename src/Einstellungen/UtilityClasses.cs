@@ -44,9 +44,9 @@ namespace Einstellungen
 
         public static string getPath()
         {
-            string b = Process.GetCurrentProcess().MainModule.FileName;
-            b = b.Substring(0, b.LastIndexOf('\\'));
-            return b.Substring(0, b.LastIndexOf('\\'));
+            string path = Process.GetCurrentProcess().MainModule.FileName;
+            path = path.Substring(0, path.LastIndexOf('\\'));
+            return path.Substring(0, path.LastIndexOf('\\'));
         }
 
         public static string[] csvToArray(string csv, char split)
@@ -105,24 +105,24 @@ namespace Einstellungen
                 return null;
             }
 
-            StringBuilder b = new StringBuilder();
+            StringBuilder csv = new StringBuilder();
             for(int i =0; i < values.Length; i++)
             {
                 if (values[i] != null)
                 {
-                    b.Append(values[i]);
+                    csv.Append(values[i]);
                 }
                 else
                 {
-                    b.Append("");
+                    csv.Append("");
                 }
                 if(values.Length - 1 != i)
                 {
-                    b.Append(split);
+                    csv.Append(split);
                 }
             }
             
-            return b.ToString();
+            return csv.ToString();
         }
     }
     

@@ -8,10 +8,10 @@ namespace ElviNia
         public static void writeError(String s)
         {
             String path = Util.getPath() + Path.DirectorySeparatorChar + "error.txt";
-            bool failed = false;
+            bool done = false;
             int i = 0;
             //Wiederholt den VersuchDateien zu schreiben um Fehler zu minimieren...
-            while (i < 6 && !failed)
+            while (i < 6 && !done)
             {
                 try
                 {
@@ -28,7 +28,7 @@ namespace ElviNia
                     sw.Write(old);
                     sw.WriteLine("[" + DateTime.Now.ToString() + "] " + s);
                     sw.Close();
-                    failed = true;
+                    done = true;
                     i = 7;
                 }
                 catch (Exception)

@@ -102,13 +102,13 @@ namespace ElviNia
             return 0;
         }
 
-        public int byteToInt(byte[] byte3)
+        public int byteToInt(byte[] response)
         {
             int value = 0;
             for(int i = 0; i < 3; i++)
             {
-                value = value + (value * 255) + byte3[i];
-                if (byte3[i] < 127)
+                value = value + (value * 255) + response[i];
+                if (response[i] < 127)
                 {
                     break;
                 }
