@@ -318,7 +318,7 @@ namespace Einstellungen
 
         private void btn_dev_Click(object sender, RoutedEventArgs e)
         {
-            Dev_Mode devMode = new Dev_Mode{};
+            Dev_Mode devMode = new Dev_Mode();
             devMode.Show();
             this.Visibility = Visibility.Hidden;
 

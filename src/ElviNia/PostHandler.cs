@@ -65,13 +65,12 @@ namespace ElviNia
                     int ret = -1;
                     using (WebClient wb = new WebClient())
                     {
-                        String url = configObject.URL + "&action=" + configObject.callType.ToString();
+                        String url = configObject.URL + "&action=" + configObject.callType;
 
                         var data = configObject.getPostData();
                         wb.Headers["User-Agent"] = "Prirafen PhoneHandler, v" + configObject.Version + ", mode " + configObject.type.ToString();
-                        var response = wb.UploadValues(url, "POST", data);
-                        res = response;
-                        Console.WriteLine(System.Text.Encoding.UTF8.GetString(response));
+                        res = wb.UploadValues(url, "POST", data);
+                        Console.WriteLine(System.Text.Encoding.UTF8.GetString(res));
                     }
                     if (res != null && res.Length == 3 || res.Length == 4)
                     {

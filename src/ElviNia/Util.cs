@@ -33,7 +33,7 @@ namespace ElviNia
         {
             String path = Process.GetCurrentProcess().MainModule.FileName;
             path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
-            return path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
+            return path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
         }
 
         public static String[] csvToArray(String csv)
